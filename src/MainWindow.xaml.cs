@@ -256,6 +256,7 @@ namespace SVCUtilGenerator
             // writes these values with ToString, so they round-trip.
             ConfigViewModel.SelectedLanguage = (AvailableLanguages)Enum.Parse(typeof(AvailableLanguages), settings.SelectedLanguage);
             ConfigViewModel.SelectedPlatform = (Platforms)Enum.Parse(typeof(Platforms), settings.SelectedPlatform);
+            ConfigViewModel.CollectionType = (CollectionTypes)Enum.Parse(typeof(CollectionTypes), settings.CollectionType);
             ConfigViewModel.GenerateAsyncMethods = settings.GenerateAsyncMethods;
             ConfigViewModel.OpenFolderComplete = settings.OpenFolderComplete;
 
@@ -295,6 +296,7 @@ namespace SVCUtilGenerator
             settings.Timeout = ConfigViewModel.Timeout;
             settings.SelectedLanguage = ConfigViewModel.SelectedLanguage.ToString();
             settings.SelectedPlatform = ConfigViewModel.SelectedPlatform.ToString();
+            settings.CollectionType = ConfigViewModel.CollectionType.ToString();
             settings.GenerateAsyncMethods = ConfigViewModel.GenerateAsyncMethods;
             settings.OpenFolderComplete = ConfigViewModel.OpenFolderComplete;
 
