@@ -120,6 +120,7 @@ namespace SVCUtilGenerator
         private void CreateService_WorkerThread()
         {
             IsCompleted = false;
+            LoadingText = "Loading Service Reference";
             Messages = new ObservableCollection<string>();
             IsLoading = true;
             
@@ -144,12 +145,14 @@ namespace SVCUtilGenerator
                 mLaunchProcess.WaitForExit();
                 mLaunchProcess.OutputDataReceived -= OnServiceProcess_OutputDataReceived;
                 mLaunchProcess.ErrorDataReceived -= OnServiceProcess_OutputDataReceived;
+                mLaunchProcess.Dispose();
             };
 
             Task startTask = null;
 
             // Without polling, the generator starts at once. With polling, it starts only after a
-            // GET request to the service reference has finished.
+            // GET request to the service reference has succeeded; a failed request faults startTask
+            // instead.
             if (!ConfigViewModel.PollServiceReference)
             {
                 startTask = Task.Factory.StartNew(runProcessAction);
@@ -158,18 +161,26 @@ namespace SVCUtilGenerator
             {               
                 startTask = Task.Factory.StartNew(() => {
                     var handler = new HttpClientHandler { Proxy = WebRequest.GetSystemWebProxy() };
-                    var client = new HttpClient(handler, true);
-                    // Timeout is taken as a number of minutes. For example, a value of 2 gives the
-                    // request two minutes.
-                    client.Timeout = TimeSpan.FromMinutes(ConfigViewModel.Timeout); 
-                    var continuationTask = client.GetAsync(ConfigViewModel.ServiceReference).ContinueWith((messageWithResult) => {
-                        if (messageWithResult.Result.IsSuccessStatusCode == false)
-                        {
-                            throw new Exception("Unable to locate the service reference");
-                        }
-                    });
-                    continuationTask.Wait();
+                    // Disposing the client also disposes the handler.
+                    using (var client = new HttpClient(handler, true))
+                    {
+                        // Timeout is taken as a number of minutes. For example, a value of 2 gives the
+                        // request two minutes.
+                        client.Timeout = TimeSpan.FromMinutes(ConfigViewModel.Timeout); 
+                        var continuationTask = client.GetAsync(ConfigViewModel.ServiceReference).ContinueWith((messageWithResult) => {
+                            using (messageWithResult.Result)
+                            {
+                                if (messageWithResult.Result.IsSuccessStatusCode == false)
+                                {
+                                    throw new Exception("Unable to locate the service reference");
+                                }
+                            }
+                        });
+                        continuationTask.Wait();
+                    }
                 }).ContinueWith(t1 => {
+                    // Wait rethrows the request's fault, so the generator is not run.
+                    t1.Wait();
                     runProcessAction.Invoke();
                 });
             }
@@ -180,7 +191,7 @@ namespace SVCUtilGenerator
             {
                 LoadingText = "Done";
                 Messages.Add("--------------------------");
-                Messages.Add("Service creation Completed");
+                Messages.Add(completionTask.IsFaulted ? "Service creation Failed" : "Service creation Completed");
                 Messages.Add("--------------------------");
                 Messages.Add("...");
                 messageShower.ScrollIntoView(Messages.LastOrDefault());
@@ -191,6 +202,8 @@ namespace SVCUtilGenerator
                 }
 
                 IsCompleted = true;
+                // Wait rethrows the run's fault, so the handler below shows it.
+                completionTask.Wait();
             }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext())
                 .ContinueWith(exceptionTask =>
             {
@@ -357,6 +370,7 @@ namespace SVCUtilGenerator
             process.StartInfo.FileName = explorerPath;
             process.StartInfo.Arguments = ConfigViewModel.OutputDirectory;
             process.Start();
+            process.Dispose();
         }
         private void References_KeyDown(object sender, KeyEventArgs e)
         {

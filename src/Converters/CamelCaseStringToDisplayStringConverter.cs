@@ -34,8 +34,9 @@ namespace SVCUtilGenerator.Converters
             return value.ToString().ToDisplayString();
         }
         /// <summary>
-        /// Strips all spaces and parses case-insensitively, so "Generate Async" maps back to
-        /// GenerateAsync. Non-enum targets throw.
+        /// A DisplayName from MemberVisibleAttribute maps back to its member, so "C#" gives CSharp.
+        /// Other text has all spaces stripped and is parsed case-insensitively, so "Generate Async"
+        /// maps back to GenerateAsync. Non-enum targets throw.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter,System.Globalization.CultureInfo culture)
         {
@@ -46,6 +47,14 @@ namespace SVCUtilGenerator.Converters
             var @string = value.ToString().Replace(" ", "");
             if(targetType.IsEnum)
             {
+                foreach (var field in targetType.GetFields())
+                {
+                    var attribute = Attribute.GetCustomAttribute(field, typeof(MemberVisibleAttribute)) as MemberVisibleAttribute;
+                    if (attribute != null && attribute.DisplayName == value.ToString())
+                    {
+                        return field.GetValue(null);
+                    }
+                }
                 return Enum.Parse(targetType, @string, true);
             }
 
