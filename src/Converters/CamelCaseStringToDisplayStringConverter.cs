@@ -44,7 +44,7 @@ namespace SVCUtilGenerator.Converters
             {
                 return null;
             }
-            var @string = value.ToString().Replace(" ", "");
+            var memberName = value.ToString().Replace(" ", "");
             if(targetType.IsEnum)
             {
                 foreach (var field in targetType.GetFields())
@@ -55,7 +55,7 @@ namespace SVCUtilGenerator.Converters
                         return field.GetValue(null);
                     }
                 }
-                return Enum.Parse(targetType, @string, true);
+                return Enum.Parse(targetType, memberName, true);
             }
 
             throw new NotSupportedException(string.Format("Value '{0}' is not a member of enum '{1}'", value, targetType.Name));
