@@ -204,14 +204,14 @@ namespace SVCUtilGenerator
                 IsCompleted = true;
                 // Wait rethrows the run's fault, so the handler below shows it.
                 completionTask.Wait();
-            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext())
+            }, TaskScheduler.FromCurrentSynchronizationContext())
                 .ContinueWith(exceptionTask =>
             {
                 if (exceptionTask.Exception != null)
                 {
                     MessageBox.Show(exceptionTask.Exception.Flatten().InnerException.ToString());
                 }
-            }, System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
         private void GenerateService_Click(object sender, RoutedEventArgs e)
         {
@@ -223,7 +223,7 @@ namespace SVCUtilGenerator
             if (!ValidateUserInput()) { return; }
             // The executable path is quoted because the SDK folders contain spaces. The arguments
             // are pasted exactly as the view model formats them.
-            System.Windows.Clipboard.SetText(string.Format("\"{0}\" {1}", GetSVCUtilityFileName(), ConfigViewModel.GetServiceProcessArguments()));
+            Clipboard.SetText(string.Format("\"{0}\" {1}", GetSVCUtilityFileName(), ConfigViewModel.GetServiceProcessArguments()));
             MessageBox.Show("String copied to clipboard");
         }
         /// <summary>

@@ -66,7 +66,7 @@ namespace SVCUtilGenerator.Config
                 var subDirectory = Path.Combine(directory.FullName, @"bin\NETFX 4.0 Tools");
                 if (Directory.Exists(subDirectory))
                 {
-                    if (File.Exists(subDirectory + (@"\SvcUtil.exe")))
+                    if (File.Exists(subDirectory + @"\SvcUtil.exe"))
                     {
                         folderList.Add(new DirectoryReference { DirectoryLocation = folder });
                     }
@@ -89,7 +89,7 @@ namespace SVCUtilGenerator.Config
                 var subDirectory = Path.Combine(directory.FullName, "Tools");
                 if (Directory.Exists(subDirectory))
                 {
-                    if (File.Exists(subDirectory + (@"\SlSvcUtil.exe")))
+                    if (File.Exists(subDirectory + @"\SlSvcUtil.exe"))
                     {
                         folderList.Add(new DirectoryReference { DirectoryLocation = folder });
                     }
